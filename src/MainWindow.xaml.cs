@@ -237,7 +237,6 @@ namespace TallaZa.JKMailEditor.View
                         if (util.TryLoadFile())
                         {
                             MailList.SelectedIndex = 0;
-                            inhibit = false;
                             JKEditorMessage.CurrentMessage.LoadFromMessage(MailList.SelectedItem as JKMessage);
 
                         }
@@ -245,6 +244,7 @@ namespace TallaZa.JKMailEditor.View
                         {
                             MessageBox.Show("Error Reloading File!", "Reloading Error");
                         }
+                        inhibit = false;
                     }
                     break;
                 case "Exit":
