@@ -364,7 +364,8 @@ namespace TallaZa.JKMailEditor.View
             if (result == System.Windows.Forms.DialogResult.OK)
             {
                 // The root is set before loading. If loading fails, the initialization prompt
-                // offers to set up this new root.
+                // offers to set up this new root, and cancelling it puts the old root back.
+                var oldRoot = System.IO.Path.GetDirectoryName(util.DataFilePath);
                 util.SetRootDirectory(setFile.SelectedPath);
                 if (util.TryLoadFile())
                 {
@@ -372,8 +373,9 @@ namespace TallaZa.JKMailEditor.View
                     return true;
                 }
                     
-                else
-                    return InitializationPrompt();
+                else if (InitializationPrompt())
+                    return true;
+                util.SetRootDirectory(oldRoot);
             }
             return false;
         }
