@@ -90,7 +90,7 @@ namespace TallaZa.JKMailEditor.View
         }
 
         //Field update handlers
-        #region - Method Overrides -
+        #region - Field Update Handlers -
 
         //Event handler for whenever text is changed in the REGULAR fields (see above)
         private void OnFieldUpdate(object sender, RoutedEventArgs e)
@@ -228,8 +228,8 @@ namespace TallaZa.JKMailEditor.View
                     util.SaveToJSON();
                     break;
                 case "Reload":
-                    var result2 = MessageBox.Show("This will wipe out any changes and return to the version from the file! Proceed?", "Reload File", MessageBoxButton.YesNo);
-                    if (result2 == MessageBoxResult.Yes)
+                    var reloadResult = MessageBox.Show("This will wipe out any changes and return to the version from the file! Proceed?", "Reload File", MessageBoxButton.YesNo);
+                    if (reloadResult == MessageBoxResult.Yes)
                     {
                         // A reload replaces the list, so the save prompt on the resulting
                         // selection change is suppressed.
