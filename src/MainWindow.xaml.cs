@@ -131,8 +131,7 @@ namespace TallaZa.JKMailEditor.View
         //About button
         private void About_Click(object sender, RoutedEventArgs e)
         {
-            var box = new AboutBox();
-            box.ShowDialog();
+            new AboutBox().ShowDialog();
         }
 
         //Add button
@@ -156,8 +155,7 @@ namespace TallaZa.JKMailEditor.View
                 {
                     // The selection moves to the previous message and stops at the first. Deleting
                     // index 3 selects 2, and deleting index 0 selects 0.
-                    var newIndex = Math.Max(index - 1, 0);
-                    MailList.SelectedIndex = newIndex;
+                    MailList.SelectedIndex = Math.Max(index - 1, 0);
                 }
                 inhibit = false;
             }
